@@ -79,9 +79,8 @@ public class CountdownManager : MonoBehaviour
 
     IEnumerator CountdownTimer()
     {
-        minute = initialTime / 60;
-        // second starts at the full 60 rather than 0–59, so with a 60-second round minute is 1 but
-        // never counted down before second reaches 0.
+        // The round is counted in seconds alone: second starts at the full 60 and minute at 0.
+        minute = 0;
         second = initialTime;
         float currentTime = 0.0f;
 

@@ -246,9 +246,9 @@ public class GachaManager : MonoBehaviour {
         gachaResult.transform.rotation = Quaternion.Euler(gachaSpawnObject.transform.eulerAngles);
         gachaResult.transform.localScale = Vector3.zero;
 
-        ChangeMaterial(gachaResult, usableMaterial);
-
         gachaResult.gameObject.SetActive(true);
+
+        ChangeMaterial(gachaResult, usableMaterial);
 
         yield return StartCoroutine(scaleManager.Scale(gachaResult, Vector3.zero, contentNormalScale));
         selectToggle.gameObject.SetActive(true);

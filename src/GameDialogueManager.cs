@@ -52,9 +52,8 @@ public class GameDialogueManager : MonoBehaviour {
         playerCanvas.transform.SetParent(gameObject.transform);
         playerCanvas.transform.localPosition = new Vector3(0.125f, 1.9f, 0f);
         playerCanvas.GetComponent<CameraFacingBillboard>().m_Camera = Camera.main;
-        playerCanvas.SetActive(false);
-
         dialogueTextbox = playerCanvas.GetComponentInChildren<Text>();
+        playerCanvas.SetActive(false);
 
     }
 
