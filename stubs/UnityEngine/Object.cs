@@ -45,11 +45,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)(Object)Scene.Clone(original as GameObject, null);
@@ -90,16 +85,6 @@ namespace UnityEngine
         {
             return gameObject.GetComponent<T>();
         }
-
-        public T GetComponentInChildren<T>()
-        {
-            return gameObject.GetComponentInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return gameObject.GetComponentsInChildren<T>();
-        }
     }
 
     public class Behaviour : Component
@@ -138,10 +123,6 @@ namespace UnityEngine
         private bool active = true;
 
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -279,16 +260,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         private Vector3 lossyScale
@@ -452,11 +423,6 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException);
             }
-        }
-
-        internal static bool Has(MonoBehaviour behaviour, string methodName)
-        {
-            return Method(behaviour.GetType(), methodName) != null;
         }
 
         private static MethodInfo Method(Type type, string methodName)
