@@ -176,10 +176,6 @@ namespace UnityEngine
                 go.destroyed = true;
                 go.components.ForEach(component => component.destroyed = true);
             }
-            foreach (Object asset in resources.Values)
-            {
-                asset.destroyed = true;
-            }
             Scene.objects.Clear();
             Scene.pendingDestroy.Clear();
             resources.Clear();
