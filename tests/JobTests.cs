@@ -315,6 +315,7 @@ public class JobTests : SceneTest
     {
         Driver.Click("MenuSound");
         Assert.Equal("OFF", PlayerPrefs.GetString("SOUND"));
+        Assert.False(Find<Toggle>("GameSound").isOn);
         Assert.True(Find<AudioSource>("Music").mute);
         Assert.True(Find<AudioSource>("Gacha Machine").mute);
 
@@ -327,6 +328,7 @@ public class JobTests : SceneTest
         Assert.True(Find<AudioSource>("Player").mute);
         Driver.Click("GameSound");
         Assert.Equal("ON", PlayerPrefs.GetString("SOUND"));
+        Assert.True(Find<Toggle>("MenuSound").isOn);
         Assert.False(Find<AudioSource>("Player").mute);
         Assert.False(Find<AudioSource>("Enemy").mute);
         Assert.False(Find<AudioSource>("Music").mute);
