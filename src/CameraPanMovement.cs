@@ -45,6 +45,8 @@ public class CameraPanMovement : MonoBehaviour
         isShaken = false;
         transform.position = middlePoint;
         transform.rotation = Quaternion.Euler(middleTarget.transform.eulerAngles);
+        currentPoint = middlePoint;
+        currentRotation = middleRotation;
         StartCoroutine(PrefightInterval());
     }
     IEnumerator PrefightInterval()

@@ -238,9 +238,13 @@ public class GachaManager : MonoBehaviour {
         // again.
         priceButton.gameObject.SetActive(false);
 
-        yield return new WaitForSeconds(1f);
         gachaResult = gachaContents[randNum];
         gachaResultID = gachaContentsID[randNum];
+        yield return new WaitForSeconds(1f);
+        // An exit during the wait has already saved and put away this prize.
+        if (gachaResult == null) {
+            yield break;
+        }
 
         gachaResult.transform.position = gachaSpawnObject.transform.position;
         gachaResult.transform.rotation = Quaternion.Euler(gachaSpawnObject.transform.eulerAngles);

@@ -31,7 +31,7 @@ public class MenuSwipeDetector : MonoBehaviour
             {
                 case TouchPhase.Began:
                     // A swipe that starts over UI is ignored even if it ends elsewhere. The flag
-                    // resets on release.
+                    // resets on release or when the touch is cancelled.
                     if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(t.fingerId))
                         isOverUI = true;
 
@@ -47,6 +47,10 @@ public class MenuSwipeDetector : MonoBehaviour
                         Swipe();
                     }
 
+                    isOverUI = false;
+                    break;
+
+                case TouchPhase.Canceled:
                     isOverUI = false;
                     break;
             }

@@ -54,6 +54,7 @@ public class ScreenshotManager : MonoBehaviour
          RenderTexture.active = null;
          Destroy(tt);
          byte[] bytes = ss.EncodeToPNG();
+         Destroy(ss);
          string filename = ScreenshotName(resWidth, resHeight);
          System.IO.File.WriteAllBytes(filename, bytes);
          

@@ -16,7 +16,7 @@ public class SwipeController : MonoBehaviour
 
     public float maxHoldTime = 0.5f;
 
-    private bool isHolding;
+    public bool isHolding;
 
     private float swipeTime;
     private float swipeDistVertical;
@@ -70,8 +70,12 @@ public class SwipeController : MonoBehaviour
                 if(!isClicking)
                     DetermineSwipeDirection();
                 
-                // isHolding is private here and only cleared on Ended, so a Canceled touch leaves
-                // it set.
+                isHolding = false;
+            break;
+
+            // A cancelled touch gives no click or swipe, and the next touch starts afresh.
+            case TouchPhase.Canceled:
+                accumulateTime = 0;
                 isHolding = false;
             break;
 

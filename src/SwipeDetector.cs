@@ -37,7 +37,7 @@ public class SwipeDetector : MonoBehaviour {
         if (Input.touches.Length > 0)
         {
             Touch detectedTouch = Input.GetTouch(0);
-            // Time accumulates across every phase of a touch and is reset only on release.
+            // Time accumulates across every phase of a touch and is reset when it ends.
             accumulateTime += Time.deltaTime;
 
             switch (detectedTouch.phase)
@@ -104,6 +104,12 @@ public class SwipeDetector : MonoBehaviour {
                     accumulateTime = 0;
                     break;
 
+                // A touch cancelled by the system gives no tap or swipe; its UI flag and time are cleared.
+                case TouchPhase.Canceled:
+                    isOverUI = false;
+                    accumulateTime = 0;
+                    break;
+
             }
         }
     }//update.
@@ -143,6 +149,7 @@ public class SwipeDetector : MonoBehaviour {
         if (isClicking)
         {
             swipeDirection = "TAP";
+            isClicking = false;
             return;
         }
         //Up swipe.

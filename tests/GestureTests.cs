@@ -33,6 +33,10 @@ public class GestureTests : SceneTest
         SwipeDetector swipes = Fresh<SwipeDetector>();
         Stroke(start);
         Assert.Equal("TAP", swipes.swipeDirection);
+        // A slow swipe right after a tap is still a swipe.
+        Stroke(start + Up * 200f, 5);
+        Assert.Equal("UP", swipes.swipeDirection);
+        Stroke(start);
         Stroke(start + Up * 200f, 2);
         Assert.Equal("UP", swipes.swipeDirection);
         Stroke(start + new Vector2(40f, -200f), 2);

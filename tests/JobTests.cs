@@ -136,6 +136,16 @@ public class JobTests : SceneTest
         Assert.Equal(id, PlayerPrefs.GetInt("DISPLAY_CHAR"));
         Assert.Same(prize, selection.displayedCharacter);
         Assert.True(prize.activeSelf && OnScreen("Fight"));
+
+        // Leaving before the reveal still unlocks the paid prize, and it stays put away.
+        Driver.Click("Gacha");
+        Driver.Wait(1.5f);
+        Driver.Click("Draw");
+        Driver.Click("Back");
+        Driver.Wait(3f);
+        Assert.Equal(200, PlayerPrefs.GetInt("GOLD"));
+        Assert.Equal(3, Enumerable.Range(0, 16).Count(i => PlayerPrefs.GetInt("Char" + i + "L") == 1));
+        Assert.Equal(new[] { prize }, selection.playerCharacters.Where(c => c.activeSelf));
     }
 
     [Fact]
@@ -272,7 +282,10 @@ public class JobTests : SceneTest
         Assert.Equal("100/100", Shown("PlayerHealthText"));
         Assert.False(Player.isKnockedOut);
         Assert.Equal(2, Find<LevelData>("Managers").round);
-        Driver.Wait(4.5f);
+        // The new round's pan sets out from the ring's middle.
+        Driver.Wait(4.2f);
+        Assert.True((Find<Transform>("RingView").position - Camera.main.transform.position).magnitude < 0.25f);
+        Driver.Wait(0.3f);
 
         Player.Health.ChangeHealthValue(95);
         Assert.True(WaitFor("GiveUp", 40f));

@@ -184,7 +184,8 @@ namespace UnityEngine
         Began,
         Moved,
         Stationary,
-        Ended
+        Ended,
+        Canceled
     }
 
     public enum KeyCode
