@@ -42,7 +42,7 @@ public class GachaManager : MonoBehaviour {
     GameObject gachaResult;
     int gachaResultID;
 
-    FadeManager fadeMananger;
+    FadeManager fadeManager;
 
     /// <summary>
     /// Setters append, so add each content and its ID in the same order to keep the two lists
@@ -65,7 +65,7 @@ public class GachaManager : MonoBehaviour {
         charManager = GetComponent<CharacterSelectionManager>();
        
 
-        fadeMananger = GetComponent<FadeManager>();
+        fadeManager = GetComponent<FadeManager>();
 
        
 
@@ -112,11 +112,11 @@ public class GachaManager : MonoBehaviour {
         gachaObject.GetComponent<Animator>().SetTrigger("deactivate");
 
         // The overlay blocks clicks until the whole transition has finished.
-        fadeMananger.fadeOverlay.raycastTarget = true;
-        fadeMananger.fadeTween.isBackwards = true;
-        fadeMananger.fadeTween.Play();
+        fadeManager.fadeOverlay.raycastTarget = true;
+        fadeManager.fadeTween.isBackwards = true;
+        fadeManager.fadeTween.Play();
 
-        while (fadeMananger.fadeTween.IsPlaying()) {
+        while (fadeManager.fadeTween.IsPlaying()) {
             
             yield return new WaitForEndOfFrame();
         }
@@ -130,16 +130,16 @@ public class GachaManager : MonoBehaviour {
         yield return StartCoroutine(scaleManager.Scale(gachaObject, Vector3.zero, gachaNormalSize));
 
         gachaUIGroup.gameObject.SetActive(true);
-        fadeMananger.fadeTween.isBackwards = false;
+        fadeManager.fadeTween.isBackwards = false;
 
-        fadeMananger.fadeTween.Play();
+        fadeManager.fadeTween.Play();
         
-        while (fadeMananger.fadeTween.IsPlaying()) {
+        while (fadeManager.fadeTween.IsPlaying()) {
 
             yield return new WaitForEndOfFrame();
         }
 
-        fadeMananger.fadeOverlay.raycastTarget = false;
+        fadeManager.fadeOverlay.raycastTarget = false;
         yield return null;
     }
 
@@ -178,13 +178,13 @@ public class GachaManager : MonoBehaviour {
             gachaResultID = 0;
         }
 
-        fadeMananger.fadeOverlay.raycastTarget = true;
-        fadeMananger.fadeTween.isBackwards = true;
-        fadeMananger.fadeTween.Play();
+        fadeManager.fadeOverlay.raycastTarget = true;
+        fadeManager.fadeTween.isBackwards = true;
+        fadeManager.fadeTween.Play();
 
         
         
-        while (fadeMananger.fadeTween.IsPlaying()) {
+        while (fadeManager.fadeTween.IsPlaying()) {
 
             yield return new WaitForEndOfFrame();
         }
@@ -197,13 +197,13 @@ public class GachaManager : MonoBehaviour {
 
         charManager.displayedCharacter.SetActive(true);
         yield return StartCoroutine(scaleManager.Scale(charManager.displayedCharacter, Vector3.zero, characterNormalSize));
-        fadeMananger.fadeTween.isBackwards = false;
-        fadeMananger.fadeTween.Play();
-        while (fadeMananger.fadeTween.IsPlaying()) {
+        fadeManager.fadeTween.isBackwards = false;
+        fadeManager.fadeTween.Play();
+        while (fadeManager.fadeTween.IsPlaying()) {
 
             yield return new WaitForEndOfFrame();
         }
-        fadeMananger.fadeOverlay.raycastTarget = false;
+        fadeManager.fadeOverlay.raycastTarget = false;
         mainUIGroup.gameObject.SetActive(true);
         yield return null;
 
