@@ -40,21 +40,21 @@ public class ScreenshotManager : MonoBehaviour
      {
          // Renders the main camera off-screen at resWidth×resHeight with a 24-bit depth buffer,
          // independent of screen size.
-         RenderTexture tt = new RenderTexture(resWidth, resHeight, 24);
-         Camera.main.targetTexture = tt;
-         Texture2D ss = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
+         RenderTexture renderTexture = new RenderTexture(resWidth, resHeight, 24);
+         Camera.main.targetTexture = renderTexture;
+         Texture2D screenShot = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
          Camera.main.Render();
          // ReadPixels reads from the active render texture, so it must be set after rendering and
          // before reading.
-         RenderTexture.active = tt;
-         ss.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
+         RenderTexture.active = renderTexture;
+         screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
          // Both targets are cleared before the texture is destroyed so the camera draws to screen
          // again.
          Camera.main.targetTexture = null;
          RenderTexture.active = null;
-         Destroy(tt);
-         byte[] bytes = ss.EncodeToPNG();
-         Destroy(ss);
+         Destroy(renderTexture);
+         byte[] bytes = screenShot.EncodeToPNG();
+         Destroy(screenShot);
          string filename = ScreenshotName(resWidth, resHeight);
          System.IO.File.WriteAllBytes(filename, bytes);
          
