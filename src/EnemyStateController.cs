@@ -123,8 +123,8 @@ public class EnemyStateController : MonoBehaviour
         uppercutParticlePrefab = Resources.Load<GameObject>("Particles/BloodExplosionBig");
 
         // Set up an instance of the blood image in the scene
-        hitParticle = Instantiate(hitParticlePrefab, playerCon.transform.position, Quaternion.Euler(playerCon.transform.eulerAngles)) as GameObject;
-        uppercutParticle = Instantiate(uppercutParticlePrefab, playerCon.transform.position, Quaternion.Euler(playerCon.transform.eulerAngles)) as GameObject;
+        hitParticle = Instantiate(hitParticlePrefab, playerCon.transform.position, Quaternion.Euler(playerCon.transform.eulerAngles));
+        uppercutParticle = Instantiate(uppercutParticlePrefab, playerCon.transform.position, Quaternion.Euler(playerCon.transform.eulerAngles));
         hitParticle.SetActive(false);
         uppercutParticle.SetActive(false);
 

@@ -127,8 +127,8 @@ public class PlayerStateController : MonoBehaviour
 
         // Particles are created once and reused by moving and replaying them rather than spawning
         // per hit.
-        hitParticle = Instantiate(hitParticlePrefab, enemyCon.transform.position, Quaternion.Euler(enemyCon.transform.eulerAngles)) as GameObject;
-        uppercutParticle = Instantiate(uppercutParticlePrefab, enemyCon.transform.position, Quaternion.Euler(enemyCon.transform.eulerAngles)) as GameObject;
+        hitParticle = Instantiate(hitParticlePrefab, enemyCon.transform.position, Quaternion.Euler(enemyCon.transform.eulerAngles));
+        uppercutParticle = Instantiate(uppercutParticlePrefab, enemyCon.transform.position, Quaternion.Euler(enemyCon.transform.eulerAngles));
 
         hitParticle.SetActive(false);
         uppercutParticle.SetActive(false);

@@ -118,7 +118,7 @@ public class SpawnManager : MonoBehaviour {
         // the object is renamed to "Player".
         player = Instantiate(playerPrefab,
             playerSpawnObject.transform.position,
-            Quaternion.Euler(playerSpawnObject.transform.eulerAngles)) as GameObject;
+            Quaternion.Euler(playerSpawnObject.transform.eulerAngles));
         playerName.text = player.name.Replace("(Clone)", string.Empty);
         player.name = "Player";
 
@@ -162,13 +162,13 @@ public class SpawnManager : MonoBehaviour {
         if (levelData.battleNum == 10)
         {
             enemy = Instantiate(specialEnemyPrefabs[0], enemySpawnObject.transform.position,
-            Quaternion.Euler(enemySpawnObject.transform.eulerAngles)) as GameObject;
+            Quaternion.Euler(enemySpawnObject.transform.eulerAngles));
         }
         else
         {
             enemyRandID = DetermineBatchID();
             enemy = Instantiate(enemyPrefabs1[enemyRandID], enemySpawnObject.transform.position,
-            Quaternion.Euler(enemySpawnObject.transform.eulerAngles)) as GameObject;
+            Quaternion.Euler(enemySpawnObject.transform.eulerAngles));
         }
         enemyName.text = enemy.name.Replace("(Clone)", string.Empty);
         enemy.name = "Enemy";

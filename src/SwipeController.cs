@@ -90,8 +90,6 @@ public class SwipeController : MonoBehaviour
 	    swipeDistVertical = (new Vector3(0, touch.position.y, 0) - new Vector3(0, startPos.y, 0)).magnitude;
 	    swipeDistHorizontal = (new Vector3(touch.position.x, 0, 0) - new Vector3(startPos.x, 0, 0)).magnitude;
 
-	    float diffX = touch.position.x - startPos.x;
-
 	    // Sign returns 1 for zero, so no movement on an axis counts as positive.
 	    swipeValueY = Mathf.Sign(touch.position.y - startPos.y);
 	    swipeValueX = Mathf.Sign(touch.position.x - startPos.x);
