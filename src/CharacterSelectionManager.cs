@@ -134,7 +134,7 @@ public class CharacterSelectionManager : MonoBehaviour
     {
         for (int i = 0; i < playerCharactersPrefabs.Count; i++)
         {
-            GameObject playerCharacter = Instantiate(playerCharactersPrefabs[i], prefabSpawnLocation.transform.position, Quaternion.Euler(new Vector3(0, 0, 0)));
+            GameObject playerCharacter = Instantiate(playerCharactersPrefabs[i], prefabSpawnLocation.transform.position, Quaternion.Euler(Vector3.zero));
             // Lock key index follows the prefab list order, so the list order must match the
             // "CharNL" keys.
             if (PlayerPrefs.GetInt("Char" + i + "L") == 0) { ChangeMaterial(playerCharacter, lockedMaterial); }
