@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: health, score, the enemy's growth and choice, the exchange
+/// The rules the game rests on: health, score, the enemy's growth and choice, the exchange
 /// tables, the clock and music, the gacha draw.
 /// </summary>
 public class RuleTests : SceneTest

@@ -7,9 +7,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test for each job of the game, played through the example's scene.
+/// One test for each thing the game does, played through the example's scene.
 /// </summary>
-public class JobTests : SceneTest
+public class GameplayTests : SceneTest
 {
     [Fact]
     public void LaunchWritesDefaultsThenShowsTheSavedData()
